@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the start does, with its own data folder and what it prints kept.
+/// </summary>
+public static class Game {
+    public static StringWriter output;
+
+    public static void Open(params string[] args) {
+        Application.dataPath = Path.Combine(Path.GetTempPath(), "talvano-tests", Guid.NewGuid().ToString());
+        MapSettings.gameData = new GameData();
+        output = new StringWriter();
+        Console.SetOut(TextWriter.Synchronized(output));
+        Console.SetError(Console.Out);
+        Program.Open(args);
+    }
+
+    public static string Run(params string[] commands) => string.Concat(commands.Select(c => Program.Command(c)));
+
+    /// <summary>
+    /// Runs frames until the condition holds, failing after the given number.
+    /// </summary>
+    public static void WaitFor(Func<bool> condition, int frames = 3000) {
+        for (int i = 0; !condition(); i++) {
+            Assert.True(i < frames, "the game did not get there in time");
+            Program.Command("wait");
+            System.Threading.Thread.Sleep(1);
+        }
+    }
+
+    /// <summary>
+    /// A world of MapSize chunks a side, from the menu, loaded.
+    /// </summary>
+    public static void World(int mapSize = 1, params string[] settings) {
+        Open();
+        Run(settings.Prepend($"slider MapSize {mapSize}").Append("click Generate Map").ToArray());
+        WaitFor(() => WorldLoader.WORLD_LOADED && Program.Active<Canvas>().All(c => c.name != "LoadingScreen"));
+    }
+}
