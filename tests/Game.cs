@@ -40,6 +40,14 @@ public static class Game {
     public static void World(int mapSize = 1, params string[] settings) {
         Open();
         Run(settings.Prepend($"slider MapSize {mapSize}").Append("click Generate Map").ToArray());
+        Loaded();
+    }
+
+    /// <summary>
+    /// Runs frames until the world that a click asked for is loaded.
+    /// </summary>
+    public static void Loaded() {
+        Run("wait 2");
         WaitFor(() => WorldLoader.WORLD_LOADED && Program.Active<Canvas>().All(c => c.name != "LoadingScreen"));
     }
 }
