@@ -21,13 +21,49 @@ public class ANDREAIv3 : AI {
 	};
 
     public override void Step() {
-        
+        if (active_Nodes.Count == 0) {
+            Stop("ANDREA v3 " + inactive_Nodes.Count);
+            return;
+        }
+
+        // The active node of lowest weight is expanded
+        Node current = active_Nodes[0];
+        foreach (Node node in active_Nodes)
+            if (node.weight < current.weight) current = node;
+        active_Nodes.Remove(current);
+        inactive_Nodes.Add(current);
+        changeColor(current.current, Color.white);
+
+        if (current.current == destination) {
+            reached = true;
+            // Goes back to the end, each time to the neighbour that walked the least
+            int cells = 0;
+            for (Node back = current; back.current != end; cells++) {
+                foreach (NodeVector pos in look(back.current))
+                    foreach (Node node in inactive_Nodes)
+                        if (node.current == pos && node.walked < back.walked) back = node;
+                changeColor(back.current, Color.blue);
+            }
+            Stop("ANDREA v3 " + cells);
+            return;
+        }
+
+        foreach (NodeVector pos in look(current.current)) {
+            if (pos.x < 0 || pos.y < 0 || pos.x >= getGridSize() || pos.y >= getGridSize() || isWall(pos)
+                || active_Nodes.Exists(node => node.current == pos) || inactive_Nodes.Exists(node => node.current == pos)) continue;
+            active_Nodes.Add(new Node(current.walked + 1, pos));
+            changeColor(pos, Color.yellow);
+        }
     }
 
     public override void Reset() {
 
         // Setting up the first acting node as the goal itself to be able to go back through the nodes
         destination = start;
+        reached = false;
+        active_Nodes.Clear();
+        inactive_Nodes.Clear();
+        active_Nodes.Add(new Node(0, end));
 
     }
 
@@ -41,15 +77,12 @@ public class ANDREAIv3 : AI {
 
 
     class Node {
-        private int walked;
-        private float weight;
+        public int walked;
+        public float weight;
         private int[] pos;
-        private NodeVector current;
+        public NodeVector current;
 
-        /// <summary>
-        /// The constructor is private, so only code inside Node can create one.
-        /// </summary>
-        private Node(int walked, NodeVector current) {
+        public Node(int walked, NodeVector current) {
             this.current = current;
             this.walked = walked;
             weight = walked + pyto();

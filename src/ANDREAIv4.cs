@@ -130,6 +130,7 @@ public class ANDREAIv4 : AI {
                 foreach (NodeVector shit in paths[0].nodes) {
                     changeColor(shit, new Color32(255, 22, 200, 255));
                     }
+                Stop("ANDREA v4 " + paths[0].nodes.Count);
             }
         }
     }

@@ -140,7 +140,7 @@ public class SUPER_AI : AI
         }
 
         Debug.Log("DAMNNN BOYYYYYY");
-        // An empty frontier ends the loop without calling Stop, so Step never draws a path.
+        Stop("SUPER " + step);
         running = false;
     }
 

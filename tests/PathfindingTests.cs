@@ -1,0 +1,50 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class PathfindingTests {
+    private static readonly NodeVector start = new NodeVector(3, 3), goal = new NodeVector(39, 39);
+
+    /// <summary>
+    /// Opens scene 2 with the AI named, then runs it again from AIUI's start to its goal on the
+    /// walls given; returns its first report.
+    /// </summary>
+    private static string Race(string name, params NodeVector[] walls) {
+        Game.Open("ai", name);
+        AIUI aiui = Program.Active<AIUI>().Single();
+        // The search thread of the first run must be done before its fields are reset.
+        if (name == "SUPER_AI") Game.WaitFor(() => Game.output.ToString().Contains("End Thread"));
+        AIUI.walls.Clear();
+        AIUI.walls.AddRange(walls);
+        Game.output.GetStringBuilder().Clear();
+        aiui.AIs.Single().Start(aiui, start, goal);
+        Game.WaitFor(() => Game.output.ToString().Contains("Stop AI "));
+        return Regex.Match(Game.output.ToString(), "Stop AI (.*)").Groups[1].Value.Trim();
+    }
+
+    [Theory]
+    [InlineData("SUPER_AI", "SUPER 36", "SUPER 1")]
+    [InlineData("JARIAI", "Quavanex 36", "Quavanex 1")]
+    [InlineData("ANDREAI_v2", "Renmero 36", "Renmero 1")]
+    [InlineData("ANDREAIv3", "ANDREA v3 36", "ANDREA v3 1591")]
+    [InlineData("ANDREAI", "BABY version 37", null)]
+    [InlineData("ANDREAIv4", "ANDREA v4 37", null)]
+    public void EachAIReportsItsRun(string name, string openGrid, string walledIn) {
+        Assert.Equal(openGrid, Race(name));
+        if (walledIn != null)
+            Assert.Equal(walledIn, Race(name, JARIAI.DIRECTIONS.Select(d => start + d).ToArray()));
+    }
+
+    [Fact]
+    public void EachRunIsLoggedOnceAllHaveReported() {
+        Game.Open("ai", "SUPER_AI", "JARIAI", "ANDREAI_v2");
+        string log = Path.Combine(UnityEngine.Application.dataPath, "ai_log.txt");
+        Game.WaitFor(() => File.Exists(log));
+        Assert.Equal(3, Regex.Matches(File.ReadAllLines(log).Single(), " \\| ").Count);
+
+        Game.Run("key Space");
+        Game.WaitFor(() => File.ReadAllLines(log).Length == 2);
+        Assert.Equal(2, Regex.Matches(Game.output.ToString(), "Start Thread").Count);
+    }
+}
