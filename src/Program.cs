@@ -68,7 +68,7 @@ public static class Program {
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                 break;
             case "mouse":
-                Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
+                Input.MoveMouse(new Vector3(Number(words[1]), Number(words[2]), 0));
                 break;
             case "down":
             case "up":
@@ -182,11 +182,11 @@ public static class Program {
         loader.back_button = MakeButton("Back", loader.menuCanvas.transform, "Back");
 
         GameObject rig = Make("CameraRig");
-        rig.transform.rotation = Quaternion.Euler(60, 0, 0);
         GameObject camera = Make("Main Camera", rig.transform);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.transform.localPosition = Vector3.back * 40;
+        rig.transform.rotation = Quaternion.Euler(60, 0, 0);
         loader.cam = rig.AddComponent<CameraMovement>();
 
         Canvas info = MakeCanvas("BuildingInfo");

@@ -68,7 +68,7 @@ public class WorldLoader : MonoBehaviour {
         cam.setPos(VectorConverter.reverse_Vector3(gameData.cameraPos));
         cam.setZoom(gameData.cameraZoom);
 
-        water.transform.position = new NodeVector(gameData.getWorldUnits() / 2, gameData.getWorldUnits() / 2).ToVector3() + new Vector3(0, -4, 0);
+        water.transform.position = NodeVector.ToGrid(gameData.getWorldUnits() / 2, gameData.getWorldUnits() / 2).ToVector3() + new Vector3(0, -4, 0);
         water.transform.localScale = new NodeVector(gameData.getWorldUnits() / 5, gameData.getWorldUnits() / 5).ToVector3() + new Vector3(0, 1, 0);
 
 

@@ -68,26 +68,34 @@ namespace UnityEngine {
 
     // The start's commands set what happens in the next frame.
     public static class Input {
-        public static Vector3 mousePosition;
+        public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; private set; }
-        private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), pressedKeys = new HashSet<KeyCode>();
-        private static readonly bool[] held = new bool[3], down = new bool[3], pressed = new bool[3], released = new bool[3];
-        private static float scroll;
+        private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        private static readonly bool[] held = new bool[3], down = new bool[3];
+        private static readonly Queue<(bool move, Action apply)> events = new Queue<(bool, Action)>();
 
-        public static void PressKey(KeyCode key) => pressedKeys.Add(key);
-        public static void Scroll(float delta) => scroll += delta;
-        public static void SetMouseButton(int button, bool isDown) => (isDown ? pressed : released)[button] = true;
+        public static void PressKey(KeyCode key) => events.Enqueue((false, () => keys.Add(key)));
+        public static void Scroll(float delta) => events.Enqueue((false, () => mouseScrollDelta += new Vector2(0, delta)));
+        public static void SetMouseButton(int button, bool isDown) => events.Enqueue((false, () => {
+            down[button] |= isDown && !held[button];
+            held[button] = isDown;
+        }));
+
+        // The pointer moves at once, unless a press waits for the next frame: then it moves after.
+        public static void MoveMouse(Vector3 position) {
+            if (events.Count == 0) mousePosition = position;
+            else events.Enqueue((true, () => mousePosition = position));
+        }
 
         internal static void NextFrame() {
             keys.Clear();
-            keys.UnionWith(pressedKeys);
-            pressedKeys.Clear();
-            mouseScrollDelta = new Vector2(0, scroll);
-            scroll = 0;
-            for (int i = 0; i < held.Length; i++) {
-                down[i] = pressed[i] && !held[i];
-                held[i] = (held[i] || pressed[i]) && !released[i];
-                pressed[i] = released[i] = false;
+            mouseScrollDelta = Vector2.zero;
+            Array.Clear(down, 0, down.Length);
+            bool pressed = false;
+            while (events.Count > 0 && !(pressed && events.Peek().move)) {
+                (bool move, Action apply) = events.Dequeue();
+                apply();
+                pressed |= !move;
             }
         }
 
@@ -153,7 +161,9 @@ namespace UnityEngine {
             if (Math.Abs(det) < 1e-9f) return false;
             Vector3 s = ray.origin - a, q = Vector3.Cross(s, ab);
             float u = Vector3.Dot(s, p) / det, v = Vector3.Dot(ray.direction, q) / det, distance = Vector3.Dot(ac, q) / det;
-            if (u < 0 || v < 0 || u + v > 1 || distance < 0 || distance >= hit.distance) return false;
+            // A ray through an edge or a corner hits, whatever the rounding.
+            const float edge = 1e-5f;
+            if (u < -edge || v < -edge || u + v > 1 + edge || distance < 0 || distance >= hit.distance) return false;
             // The point comes from the corners, so a flat triangle gives their height exactly.
             hit.point = a * (1 - u - v) + b * u + c * v;
             hit.distance = distance;

@@ -8,19 +8,20 @@ public class PathfindingTests {
 
     /// <summary>
     /// Opens scene 2 with the AI named, then runs it again from AIUI's start to its goal on the
-    /// walls given; returns its first report.
+    /// walls given, until it reports.
     /// </summary>
-    private static string Race(string name, params NodeVector[] walls) {
+    private static void Race(string name, string report, params NodeVector[] walls) {
         Game.Open("ai", name);
         AIUI aiui = Program.Active<AIUI>().Single();
         // The search thread of the first run must be done before its fields are reset.
-        if (name == "SUPER_AI") Game.WaitFor(() => Game.output.ToString().Contains("End Thread"));
+        string log() => Game.output.ToString();
+        if (name == "SUPER_AI") Game.WaitFor(() => log().Contains("Start Thread") && log().IndexOf("End Thread", log().IndexOf("Start Thread")) > 0);
         AIUI.walls.Clear();
         AIUI.walls.AddRange(walls);
         Game.output.GetStringBuilder().Clear();
         aiui.AIs.Single().Start(aiui, start, goal);
-        Game.WaitFor(() => Game.output.ToString().Contains("Stop AI "));
-        return Regex.Match(Game.output.ToString(), "Stop AI (.*)").Groups[1].Value.Trim();
+        Game.WaitFor(() => log().Contains("Stop AI "));
+        Assert.Equal("Stop AI " + report, Regex.Match(log(), "Stop AI .*").Value.Trim());
     }
 
     [Theory]
@@ -31,9 +32,8 @@ public class PathfindingTests {
     [InlineData("ANDREAI", "BABY version 37", null)]
     [InlineData("ANDREAIv4", "ANDREA v4 37", null)]
     public void EachAIReportsItsRun(string name, string openGrid, string walledIn) {
-        Assert.Equal(openGrid, Race(name));
-        if (walledIn != null)
-            Assert.Equal(walledIn, Race(name, JARIAI.DIRECTIONS.Select(d => start + d).ToArray()));
+        Race(name, openGrid);
+        if (walledIn != null) Race(name, walledIn, JARIAI.DIRECTIONS.Select(d => start + d).ToArray());
     }
 
     [Fact]
