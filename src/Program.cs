@@ -26,8 +26,7 @@ public static class Program {
     }
 
     /// <summary>
-    /// Opens the menu, or the pathfinding scene with the AIs named after "ai", and runs its first
-    /// frame.
+    /// Opens the menu, or the pathfinding scene with the AIs named after "ai".
     /// </summary>
     public static void Open(params string[] args) {
         Directory.CreateDirectory(Application.dataPath);
@@ -44,7 +43,6 @@ public static class Program {
         Engine.scenes.Clear();
         Engine.scenes.AddRange(new Action[] { Menu, World, () => Pathfinding(args.Skip(1).ToArray()) });
         Engine.LoadScene(ai ? 2 : 0);
-        Engine.Frame();
     }
 
     /// <summary>

@@ -21,16 +21,15 @@ namespace UnityEngine {
             foreach (GameObject obj in objects.ToList()) Object.Destroy(obj);
             coroutines.Clear();
             scenes[index]();
+            // The new scene starts before anything of it is seen.
+            StartNew(Active().ToList());
         }
 
         public static void Frame() {
             frame++;
             Input.NextFrame();
             List<MonoBehaviour> behaviours = Active().ToList();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started)) {
-                behaviour.started = true;
-                Call(behaviour, "Start");
-            }
+            StartNew(behaviours);
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b && b.gameObject.activeInHierarchy))
                 Call(behaviour, "Update");
             foreach (Coroutine coroutine in coroutines.ToList()) {
@@ -42,6 +41,13 @@ namespace UnityEngine {
             if (requestedScene is int scene) {
                 requestedScene = null;
                 LoadScene(scene);
+            }
+        }
+
+        private static void StartNew(List<MonoBehaviour> behaviours) {
+            foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started)) {
+                behaviour.started = true;
+                Call(behaviour, "Start");
             }
         }
 
