@@ -25,10 +25,10 @@ namespace UnityEngine {
         public static T Instantiate<T>(T original) where T : Object => (T)(Object)((GameObject)(Object)original).Clone();
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-            GameObject copy = ((GameObject)(Object)original).Clone();
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
-            return (T)(Object)copy;
+            T copy = Instantiate(original);
+            ((GameObject)(Object)copy).transform.position = position;
+            ((GameObject)(Object)copy).transform.rotation = rotation;
+            return copy;
         }
 
         public static void Destroy(Object obj) {
@@ -101,8 +101,8 @@ namespace UnityEngine {
             GameObject copy = new GameObject(name) { layer = layer, tag = tag, active = active };
             copies[this] = copy;
             foreach (Component component in components)
-                copies[component] = component is Transform ? copy.transform.GetType() == component.GetType()
-                    ? copy.transform : copy.AddComponent(component.GetType()) : copy.AddComponent(component.GetType());
+                copies[component] = component is Transform && copy.transform.GetType() == component.GetType()
+                    ? copy.transform : copy.AddComponent(component.GetType());
             copy.transform.SetParent(parent);
             foreach (Transform child in transform.children) child.gameObject.CopyTree(copy.transform, copies);
             return copy;
@@ -148,7 +148,7 @@ namespace UnityEngine {
         [NonSerialized] private Transform parentTransform;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
