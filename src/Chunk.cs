@@ -11,7 +11,7 @@ public class Chunk {
     private static byte[][] triangleOrder = { new byte[]{ 3, 2, 0, 2, 1, 0}, new byte[]{0, 1, 2, 0, 2, 3} };
     private static Vector2[] uvMapping = { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) };
 
-    [NonSerialized] public SMesh meshData;
+    public SMesh meshData;
 
     public int chunkX, chunkZ;
     [NonSerialized] public GameObject gameObject;

@@ -59,6 +59,7 @@ public class MenuTests {
         house.spawn(chunk.gameObject.transform);
         Game.Run("mouse 640 360", "down 0", "mouse 540 300", "wait 30", "up 0", "wait");
         Vector3 camera = WorldLoader.static_cam.transform.position;
+        int[] placed = WorldLoader.gameData.chunks.Cast<Chunk>().Select(c => c.placedItems.Count).ToArray();
         Game.Run("key Escape", "wait", "type SaveName mymap", "click Save", "wait", "wait", "click Back");
         MapSettings.gameData = new GameData();
         Game.Run("click mymap");
@@ -66,6 +67,8 @@ public class MenuTests {
         Assert.Equal(2, WorldLoader.gameData.mapSize);
         Assert.Equal(camera.ToString(), WorldLoader.static_cam.transform.position.ToString());
         Assert.Contains(WorldLoader.gameData.chunks[1, 1].placedItems, p => p is HouseData && p.pos == house.pos && p.gameObject);
+        Assert.Equal(placed, WorldLoader.gameData.chunks.Cast<Chunk>().Select(c => c.placedItems.Count));
+        Assert.All(WorldLoader.gameData.chunks.Cast<Chunk>().SelectMany(c => c.placedItems), p => Assert.True(p.gameObject));
 
         Game.Run("key Escape", "wait", "click Back", "wait", "wait");
         Assert.Single(Program.Active<MapSettings>());
