@@ -150,13 +150,16 @@ namespace UnityEngine {
             foreach (GameObject obj in Engine.objects.Where(o => (layerMask & 1 << o.layer) != 0 && o.activeInHierarchy)) {
                 MeshCollider collider = obj.GetComponent<MeshCollider>();
                 if (!collider || collider.sharedMesh == null) continue;
+                // The ray is taken into the mesh's space; its direction keeps the world's length unit.
                 Transform t = obj.transform;
-                Vector3 position = t.position, scale = t.lossyScale;
-                Quaternion rotation = t.rotation;
-                Vector3[] verts = collider.sharedMesh.vertices.Select(v => position + rotation * Vector3.Scale(scale, v)).ToArray();
+                Ray local = new Ray { origin = t.InverseTransformPoint(ray.origin), direction = t.InverseTransformVector(ray.direction) };
+                Vector3[] verts = collider.sharedMesh.vertices;
                 int[] tris = collider.sharedMesh.triangles;
+                bool closer = false;
                 for (int i = 0; i + 2 < tris.Length; i += 3)
-                    found |= Intersect(ray, verts[tris[i]], verts[tris[i + 1]], verts[tris[i + 2]], ref hit);
+                    closer |= Intersect(local, verts[tris[i]], verts[tris[i + 1]], verts[tris[i + 2]], ref hit);
+                if (closer) hit.point = t.TransformPoint(hit.point);
+                found |= closer;
             }
             return found;
         }
