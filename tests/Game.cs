@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -10,13 +11,25 @@ using Xunit;
 /// Runs the game as the start does, with its own data folder and what it prints kept.
 /// </summary>
 public static class Game {
-    public static StringWriter output;
+    public static Log output;
+
+    /// <summary>
+    /// What the game prints, written and read under one lock, as the searches print from their own threads.
+    /// </summary>
+    public sealed class Log : TextWriter {
+        private readonly StringBuilder text = new StringBuilder();
+        public override Encoding Encoding => Encoding.Unicode;
+        public override void Write(char value) { lock (text) text.Append(value); }
+        public override void Write(string value) { lock (text) text.Append(value); }
+        public override string ToString() { lock (text) return text.ToString(); }
+        public void Clear() { lock (text) text.Clear(); }
+    }
 
     public static void Open(params string[] args) {
         Application.dataPath = Path.Combine(Path.GetTempPath(), "talvano-tests", Guid.NewGuid().ToString());
         MapSettings.gameData = new GameData();
-        output = new StringWriter();
-        Console.SetOut(TextWriter.Synchronized(output));
+        output = new Log();
+        Console.SetOut(output);
         Console.SetError(Console.Out);
         Program.Open(args);
     }

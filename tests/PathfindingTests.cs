@@ -18,7 +18,7 @@ public class PathfindingTests {
         if (name == "SUPER_AI") Game.WaitFor(() => log().Contains("Start Thread") && log().IndexOf("End Thread", log().IndexOf("Start Thread")) > 0);
         AIUI.walls.Clear();
         AIUI.walls.AddRange(walls);
-        Game.output.GetStringBuilder().Clear();
+        Game.output.Clear();
         aiui.AIs.Single().Start(aiui, start, goal);
         Game.WaitFor(() => log().Contains("Stop AI "));
         Assert.Equal("Stop AI " + report, Regex.Match(log(), "Stop AI .*").Value.Trim());

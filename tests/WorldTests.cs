@@ -66,7 +66,9 @@ public class WorldTests {
     [Fact]
     public void BuildModeChoosesAimsAndPlaces() {
         Game.World(1, "slider HouseData Percentage 0.6");
-        NodeVector outOfRange = FreeCell(c => Nearest<HouseData>(c) >= 16 && Nearest<TreeData>(c) < 2);
+        // Only a tree, which has no range, is near the first cell: the houses within 16 cells go.
+        NodeVector outOfRange = FreeCell(c => Nearest<TreeData>(c) < 2);
+        foreach (Chunk chunk in WorldLoader.gameData.chunks) chunk.placedItems.RemoveAll(p => p is HouseData && NodeVector.Distance(p.pos, outOfRange) < 16);
         Aim(outOfRange);
         Game.Run("key Alpha3", "wait 20");
         Assert.Single(Program.Active<MeshRenderer>(), r => r.name == "PlaceHolder" && r.transform.childCount == 1);
