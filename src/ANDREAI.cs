@@ -156,15 +156,13 @@ public class ANDREAI : AI {
             for (int i = 0; i < 8; i++) {
                 NodeVector position = getNextNode(current, i);
 
-                if (ai.isWall(position)) continue;
-
                 // A cell already visited is never entered again; it is only painted red when it is
                 // no longer part of the chain.
                 if (wentNodes.Contains(position)) {
                     if (!nodes.Contains(position)) {
                         ai.changeColor(position, Color.red);
                     }
-                } else if (position.x != ai.getGridSize() && position.y != ai.getGridSize()
+                } else if (!ai.isWall(position) && position.x != ai.getGridSize() && position.y != ai.getGridSize()
                     && position.x != 0 && position.y != 0) {
                     // Adding 999 ends the neighbour loop after the first cell accepted, so at most
                     // one cell is added per step.

@@ -37,6 +37,12 @@ public class PathfindingTests {
     }
 
     [Fact]
+    public void ANDREAIBacksOutOfADeadEndBesideAWall() {
+        Race("ANDREAI", "BABY version 39", new NodeVector(5, 5), new NodeVector(6, 5), new NodeVector(6, 4), new NodeVector(6, 3),
+            new NodeVector(4, 5), new NodeVector(5, 3), new NodeVector(4, 3));
+    }
+
+    [Fact]
     public void EachRunIsLoggedOnceAllHaveReported() {
         Game.Open("ai", "SUPER_AI", "JARIAI", "ANDREAI_v2");
         string log = Path.Combine(UnityEngine.Application.dataPath, "ai_log.txt");
