@@ -333,9 +333,8 @@ public class ANDREAIv4 : AI {
                         } else {
                             // The node is on the same x and y of the destination
                             reached = true;
-                            // When already at the goal, priority keeps the value from a previous
-                            // call, or null on a first call.
-                            break;
+                            // At the goal there is no neighbour left to look for.
+                            return possible;
                         }
 
                     } else if (current.x < destination.x) {
@@ -363,9 +362,8 @@ public class ANDREAIv4 : AI {
                     NodeVector position = getNextNode(current, i);
 
                     if (ai.isWall(position)) continue;
-                    // A cell is skipped only when it is both on this path and marked as a dead
-                    // end.
-                    if (wentNodes.Contains(position) && badNode.Contains(position)) continue;
+                    // A cell is skipped when it is already on this path or marked as a dead end.
+                    if (wentNodes.Contains(position) || badNode.Contains(position)) continue;
 
                     // One does not simply overpass the walls
                     if (position.x == ai.getGridSize() || position.y == ai.getGridSize()
@@ -384,8 +382,8 @@ public class ANDREAIv4 : AI {
                 if (nodes.Count != 1 && possible.Count < 1) {
                     badNode.Add(nodes[nodes.Count - 1]);
                     ai.changeColor(nodes[nodes.Count - 1], Color.cyan);
-                    nodes.Remove(nodes[nodes.Count - 1]);
-                    getPriority();
+                    nodes.RemoveAt(nodes.Count - 1);
+                    possible = getPriority();
                 }
             }
             return possible;

@@ -36,10 +36,24 @@ public class PathfindingTests {
         if (walledIn != null) Race(name, walledIn, JARIAI.DIRECTIONS.Select(d => start + d).ToArray());
     }
 
+    /// <summary>
+    /// The walls, x and y in turn, close a dead end a step or two from the start: ANDREAI's beside a
+    /// wall, ANDREAIv4's around its first cell, so only the cells by the start are left.
+    /// </summary>
+    [Theory]
+    [InlineData("ANDREAI", "BABY version 39", new[] { 5, 5, 6, 5, 6, 4, 6, 3, 4, 5, 5, 3, 4, 3 })]
+    [InlineData("ANDREAIv4", "ANDREA v4 40", new[] { 5, 5, 5, 4, 4, 5, 5, 3, 3, 5, 4, 3, 3, 4 })]
+    public void DeadEndsAreBackedOutOf(string name, string report, int[] walls) {
+        Race(name, report, Enumerable.Range(0, walls.Length / 2).Select(i => new NodeVector(walls[2 * i], walls[2 * i + 1])).ToArray());
+    }
+
     [Fact]
-    public void ANDREAIBacksOutOfADeadEndBesideAWall() {
-        Race("ANDREAI", "BABY version 39", new NodeVector(5, 5), new NodeVector(6, 5), new NodeVector(6, 4), new NodeVector(6, 3),
-            new NodeVector(4, 5), new NodeVector(5, 3), new NodeVector(4, 3));
+    public void ANDREAIv4StartingAtTheGoalDoesNotThrow() {
+        Race("ANDREAIv4", "ANDREA v4 37");
+        AIUI aiui = Program.Active<AIUI>().Single();
+        aiui.AIs.Single().Start(aiui, goal, goal);
+        Game.Run("wait 3");
+        Assert.DoesNotContain("Exception", Game.output.ToString());
     }
 
     [Fact]
