@@ -151,16 +151,11 @@ public struct NodeVector
         return (pos >= a && pos <= b);
     }
     /// <summary>
-    /// Overlap test that only checks whether a corner of one box lies inside the other.
+    /// Overlap test of two boxes from min to max corner, edges included.
     /// </summary>
     public static bool collideWith(NodeVector a, NodeVector b, NodeVector a2, NodeVector b2)
     {
-        if ((a >= a2 && a <= b2) ||
-            (b >= a2 && b <= b2) ||
-            (a2 >= a && a2 <= b) ||
-            (b2 >= a && b2 <= b))
-            return true;
-        return false;
+        return (a <= b2 && a2 <= b);
     }
 
     /// <summary>

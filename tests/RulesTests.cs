@@ -34,6 +34,7 @@ public class RulesTests {
         Assert.False(NodeVector.collideWith(Box(40, 1), null));
         Assert.True(NodeVector.collideWith(new NodeVector(2, 2), new NodeVector(1, 1), new NodeVector(3, 3)));
         Assert.False(NodeVector.collideWith(new NodeVector(0, 0), new NodeVector(1, 1), new NodeVector(2, 2), new NodeVector(3, 3)));
+        Assert.True(NodeVector.collideWith(new NodeVector(0, 2), new NodeVector(4, 3), new NodeVector(2, 0), new NodeVector(3, 5)));
     }
 
     [Fact]
