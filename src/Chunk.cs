@@ -93,7 +93,7 @@ public class Chunk {
                             Placeable placement = null;
                             if (random.Next(0, 100) < WorldLoader.gameData.density) {
                                 foreach (NoiseData noise in WorldLoader.gameData.ratios) {
-                                    if (noise.getNoiseState(x, z)) { //if tree noise map is passed
+                                    if (noise.getNoiseState(chunkX * WorldLoader.gameData.chunkSize + x, chunkZ * WorldLoader.gameData.chunkSize + z)) { //if tree noise map is passed
                                         placement = (Placeable)Activator.CreateInstance(noise.type);
                                         break;
                                     }
