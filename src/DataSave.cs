@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -33,14 +36,14 @@ public static class DataSave {
 
             string savePath = string.Format("{0}/{1}", getSaveDirectory(), saveName);
             if (File.Exists(savePath)) {
-                FileStream fileStream = File.OpenRead(savePath);
-
-                BinaryFormatter formater = new BinaryFormatter();
-                data = formater.Deserialize(fileStream);
-                fileStream.Close();
+                using (FileStream fileStream = File.OpenRead(savePath)) {
+                    BinaryFormatter formater = new BinaryFormatter();
+                    formater.Binder = new SaveBinder();
+                    data = formater.Deserialize(fileStream);
+                }
             }
 
-        } catch (IOException e) {
+        } catch (Exception e) when (e is IOException || e is SerializationException) {
             Debug.LogError(e.StackTrace);
         }
         return data;
@@ -48,6 +51,21 @@ public static class DataSave {
 
     public static string getSaveDirectory() {
         return string.Format("{0}/{1}", Application.dataPath, "saves");
+    }
+
+    /// <summary>
+    /// Lets a save file make only the game's own types, the lists of them that GameData and Chunk
+    /// hold, and the Type of a noise; any other type is refused.
+    /// </summary>
+    private class SaveBinder : SerializationBinder {
+        private static readonly Type[] frameworkTypes = { typeof(List<NoiseData>), typeof(List<Placeable>), Type.GetType("System.UnitySerializationHolder") };
+
+        public override Type BindToType(string assemblyName, string typeName) {
+            Type type = assemblyName == typeof(DataSave).Assembly.FullName ? typeof(DataSave).Assembly.GetType(typeName)
+                : Array.Find(frameworkTypes, t => t.FullName == typeName);
+            if (type == null) throw new SerializationException("A save may not hold " + typeName);
+            return type;
+        }
     }
 
 }

@@ -77,5 +77,9 @@ public class MenuTests {
         Game.Run("key Escape", "wait", "click Back", "wait", "wait");
         Assert.Single(Program.Active<MapSettings>());
         Assert.Single(Directory.GetFiles(Path.Combine(Application.dataPath, "saves")));
+
+        // A file that holds another type than the game's is refused, not made.
+        DataSave.save(new System.Collections.ArrayList(), "other.talvano");
+        Assert.Null(DataSave.load("other.talvano"));
     }
 }
