@@ -7,7 +7,7 @@ using UnityEngine;
 using System.IO;
 
 public static class DataSave {
-    public static void save(object data, string saveName) {
+    public static bool save(object data, string saveName) {
         try {
             Directory.CreateDirectory(getSaveDirectory());
 
@@ -22,10 +22,11 @@ public static class DataSave {
             }
 
             BinaryFormatter formater = new BinaryFormatter();
-            formater.Serialize(fileStream, data);
-            fileStream.Close();
+            using (fileStream) formater.Serialize(fileStream, data);
+            return true;
         } catch (IOException e) {
             Debug.LogError(e.StackTrace);
+            return false;
         }
     }
 

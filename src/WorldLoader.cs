@@ -51,7 +51,7 @@ public class WorldLoader : MonoBehaviour {
             fileName = save_inputfield.text;
             gameData.cameraPos = VectorConverter.convert(cam.transform.position);
             gameData.cameraZoom = cam.getZoom();
-            DataSave.save(gameData, fileName + ".talvano");
+            if (!DataSave.save(gameData, fileName + ".talvano")) return;
             Debug.Log("GAME Saved!");
             SceneManager.LoadScene(0);
         });
