@@ -60,7 +60,7 @@ public class AIUI : MonoBehaviour {
         // with a message keeps the file from being written for that run.
         if (finnishedAIs == AIs.Count) {
             try {
-                StreamWriter sw = File.AppendText(Application.dataPath + "/ai_log.txt");
+                StreamWriter sw = File.AppendText(Application.persistentDataPath + "/ai_log.txt");
                 sw.WriteLine(finnishedLog);
                 sw.Close();
             } catch (IOException io) {

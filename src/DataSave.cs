@@ -51,7 +51,7 @@ public static class DataSave {
     }
 
     public static string getSaveDirectory() {
-        return string.Format("{0}/{1}", Application.dataPath, "saves");
+        return string.Format("{0}/{1}", Application.persistentDataPath, "saves");
     }
 
     /// <summary>

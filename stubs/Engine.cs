@@ -121,6 +121,8 @@ namespace UnityEngine {
 
     public static class Application {
         public static string dataPath = Path.Combine(Environment.CurrentDirectory, "Data");
+        // Where a player may write; here the same folder.
+        public static string persistentDataPath => dataPath;
     }
 
     // Prefabs are assets: outside every scene, never updated nor destroyed by a scene change.
