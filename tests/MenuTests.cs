@@ -30,9 +30,11 @@ public class MenuTests {
         Assert.Equal(new Vector3(512, 0, 512).ToString(), WorldLoader.static_cam.transform.position.ToString());
         Assert.Equal(new[] { 0.5f, 0.1f, 0.6f, 0 }, WorldLoader.gameData.ratios.Select(r => r.percentage));
         Assert.Contains(WorldLoader.gameData.chunks.Cast<Chunk>().SelectMany(c => c.placedItems), p => p is HouseData && p.gameObject.name == "building1(Clone)");
-        // A kind comes from the noise where the chunk lies, so chunks differ at the same cell of their
-        // own (a square is 8 grid cells a side, a chunk 16 squares).
-        var cells = WorldLoader.gameData.chunks.Cast<Chunk>().SelectMany(c => c.placedItems).GroupBy(p => (p.pos.x / 8 % 16, p.pos.y / 8 % 16));
+        // A kind comes from the noise where the chunk lies, so chunks differ at the same square of
+        // their own.
+        GameData data = WorldLoader.gameData;
+        int square = data.unitSize / NodeVector.gridSize;
+        var cells = data.chunks.Cast<Chunk>().SelectMany(c => c.placedItems).GroupBy(p => (p.pos.x / square % data.chunkSize, p.pos.y / square % data.chunkSize));
         Assert.Contains(cells, cell => cell.Select(p => p.GetType()).Distinct().Count() > 1);
     }
 

@@ -49,8 +49,9 @@ public class PathfindingTests {
 
     [Fact]
     public void ANDREAIv4StartingAtTheGoalDoesNotThrow() {
-        Race("ANDREAIv4", "ANDREA v4 37");
+        Game.Open("ai", "ANDREAIv4");
         AIUI aiui = Program.Active<AIUI>().Single();
+        Game.output.Clear();
         aiui.AIs.Single().Start(aiui, goal, goal);
         Game.Run("wait 3");
         Assert.DoesNotContain("Exception", Game.output.ToString());
