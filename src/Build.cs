@@ -37,7 +37,7 @@ public class Build : MonoBehaviour
         RaycastHit hit;
         // Only the Ground layer is hit, so the ghost on layer 2 (Ignore Raycast) never blocks the
         // ray.
-        int mask = LayerMask.GetMask(new string[] { "Ground" });
+        int mask = LayerMask.GetMask("Ground");
         if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, mask))
         {
             pos = NodeVector.ToGrid(hit.point.x, hit.point.z);
@@ -69,7 +69,7 @@ public class Build : MonoBehaviour
             {
                 // Starts above any real grid distance, so the first object always becomes the
                 // nearest.
-                float nearest = 2147483647; //Max Int
+                float nearest = int.MaxValue;
                 Chunk nearestChunk = null;
                 Placeable nearestPlaceable = null;
                 foreach (Chunk chunk in chunks)
