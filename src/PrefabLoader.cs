@@ -28,9 +28,7 @@ public static class PrefabLoader {
     }
 
     public static GameObject getPrefab(Type type) {
-        int index = -1;
-        if (!prefabMap.TryGetValue(type, out index)) index = -1;
-        if (index == -1) return null;
+        if (!prefabMap.TryGetValue(type, out int index)) return null;
 
         return loadedPrefabs[index];
     }
