@@ -88,8 +88,8 @@ public class Chunk {
                 if (maxHeight > -4f) polyCount++; //Skip this square if under water To lower mesh count
 
                 if (placeable) {
-                    for (int subX = 0; subX < WorldLoader.gameData.unitSize / 4; subX++) {
-                        for (int subZ = 0; subZ < WorldLoader.gameData.unitSize / 4; subZ++) {
+                    for (int subX = 0; subX < WorldLoader.gameData.unitSize / NodeVector.gridSize; subX++) {
+                        for (int subZ = 0; subZ < WorldLoader.gameData.unitSize / NodeVector.gridSize; subZ++) {
                             Placeable placement = null;
                             if (random.Next(0, 100) < WorldLoader.gameData.density) {
                                 foreach (NoiseData noise in WorldLoader.gameData.ratios) {
