@@ -66,9 +66,6 @@ public class ANDREAI : AI {
         // Array for the sides that can be possibly taken by a node
         private int[] priority;
 
-        /// <summary>
-        /// Declared but not read in the shown code.
-        /// </summary>
         private int k;
 
         // List of the past displacements that the node has taken;
@@ -99,8 +96,8 @@ public class ANDREAI : AI {
         // Return the final path
         public void getPath() {
             int i = 0;
-            foreach (NodeVector lol in nodes) {
-                ai.changeColor(lol, Color.blue);
+            foreach (NodeVector node in nodes) {
+                ai.changeColor(node, Color.blue);
                 i++;
             }
             ai.Stop("BABY version " + i);

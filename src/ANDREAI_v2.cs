@@ -126,21 +126,19 @@ public class ANDREAI_v2 : AI {
     /// </summary>
     private NodeVector getDirection(NodeVector node) {
 
-        NodeVector a;
-
-        a = new NodeVector();
+        NodeVector dirNode = new NodeVector();
 
         if (end.x > node.x)
-            a.x = 1;
+            dirNode.x = 1;
         if (end.x < node.x)
-            a.x = -1;
+            dirNode.x = -1;
 
         if (end.y > node.y)
-            a.y = 1;
+            dirNode.y = 1;
         if (end.y < node.y)
-            a.y = -1;
+            dirNode.y = -1;
 
-        return a;
+        return dirNode;
 
     }
 

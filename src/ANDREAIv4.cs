@@ -22,13 +22,13 @@ public class ANDREAIv4 : AI {
 
 
                 // Paints the tested nodes in red
-                foreach (Path lol in paths) {
-                    foreach (NodeVector cool in lol.wentNodes) {
-                        changeColor(cool, Color.red);
+                foreach (Path path in paths) {
+                    foreach (NodeVector node in path.wentNodes) {
+                        changeColor(node, Color.red);
                     }
                 }
-                foreach (NodeVector shit in paths[0].nodes) {
-                    changeColor(shit, Color.blue);
+                foreach (NodeVector node in paths[0].nodes) {
+                    changeColor(node, Color.blue);
                 }
                 // getPriority may remove dead-end cells from paths[0] before returning candidates.
                 possible = paths[0].getPriority();
@@ -61,11 +61,11 @@ public class ANDREAIv4 : AI {
                                             newPath.nodes[newPath.nodes.Count - 1]) {
 
                                             // Amount of nodes of the other path after the shared node
-                                            int yo = paths[j].nodes.Count - k;
+                                            int nodesAfter = paths[j].nodes.Count - k;
                                             // Drops the other path only when its weight exceeds
                                             // the new one by more than twice its remaining cells
                                             // plus two, e.g. 3 cells need a gap over 10.
-                                            if (paths[j].getWeight() - 2 * (yo + 2)
+                                            if (paths[j].getWeight() - 2 * (nodesAfter + 2)
                                                 > newPath.getWeight())
                                             {
                                                 cutPaths.Add(paths[j]);
@@ -122,13 +122,13 @@ public class ANDREAIv4 : AI {
                 }
                 cutPaths.Clear();
             } else {
-                foreach (Path lol in paths) {
-                    foreach (NodeVector cool in lol.nodes) {
-                        changeColor(cool, Color.red);
+                foreach (Path path in paths) {
+                    foreach (NodeVector node in path.nodes) {
+                        changeColor(node, Color.red);
                     }
                 }
-                foreach (NodeVector shit in paths[0].nodes) {
-                    changeColor(shit, new Color32(255, 22, 200, 255));
+                foreach (NodeVector node in paths[0].nodes) {
+                    changeColor(node, new Color32(255, 22, 200, 255));
                     }
                 Stop("ANDREA v4 " + paths[0].nodes.Count);
             }
@@ -226,9 +226,9 @@ public class ANDREAIv4 : AI {
             };
             last_Weight = new List<int>();
             this.ai = ai;
-            foreach (NodeVector works in path) {
-                nodes.Add(works);
-                wentNodes.Add(works);
+            foreach (NodeVector node in path) {
+                nodes.Add(node);
+                wentNodes.Add(node);
             }
             nodes.Add(newest);
             wentNodes.Add(newest);
@@ -279,8 +279,8 @@ public class ANDREAIv4 : AI {
         public void getPath() {
             // Collects cells where the chain touches an earlier cell later on, skipping the loop
             // between; the result is only used for painting.
-            List<NodeVector> pyto = new List<NodeVector>();
-            pyto.Add(nodes[0]);
+            List<NodeVector> shortcuts = new List<NodeVector>();
+            shortcuts.Add(nodes[0]);
             for (int i = 1; i < nodes.Count; i++) {
                 for (int j = 0; j < directions.Count; j++) {
                     NodeVector child = nodes[i] + directions[j];
@@ -288,7 +288,7 @@ public class ANDREAIv4 : AI {
                         // Starts at k = Count so nodes[k - 1] stays inside the list.
                         for (int k = nodes.Count; k > i; k--) {
                             if (nodes[k - 1] == child) {
-                                pyto.Add(child);
+                                shortcuts.Add(child);
                                 i = k -1;
                             }
                         }
@@ -298,12 +298,12 @@ public class ANDREAIv4 : AI {
                     }                
             }
 
-            foreach (NodeVector method in nodes) {
-                ai.changeColor(method, Color.white);
+            foreach (NodeVector node in nodes) {
+                ai.changeColor(node, Color.white);
             }
 
-            foreach (NodeVector real in pyto) {
-                ai.changeColor(real, Color.white);
+            foreach (NodeVector node in shortcuts) {
+                ai.changeColor(node, Color.white);
             }
         }
 

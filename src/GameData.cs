@@ -64,10 +64,10 @@ public class GameData
     {
         // Grid cells times 4 gives units, and chunkSize * unitSize gives units per chunk, e.g.
         // cell 200 -> 800 / 512 = chunk 1.
-        NodeVector sPos = (pos * NodeVector.gridSize) / (chunkSize * unitSize); //Chunk Pos
+        NodeVector chunkPos = (pos * NodeVector.gridSize) / (chunkSize * unitSize);
         // Positions outside the map return null, which callers must handle.
-        if (sPos.x < 0 || sPos.y < 0 || sPos.x >= mapSize || sPos.y >= mapSize)
+        if (chunkPos.x < 0 || chunkPos.y < 0 || chunkPos.x >= mapSize || chunkPos.y >= mapSize)
             return null;
-        return chunks[sPos.x, sPos.y];
+        return chunks[chunkPos.x, chunkPos.y];
     }
 }

@@ -79,13 +79,13 @@ public class JARIAI : AI
             if (dirPos > 7)
                 dirPos -= 8;
 
-            NodeVector tmpDir = current_node.pos + DIRECTIONS[dirPos];
-            if (tmpDir.x >= 0 && tmpDir.x <= getGridSize() - 1 && tmpDir.y >= 0 && tmpDir.y <= getGridSize() - 1 && !isWall(tmpDir) && getNode(tmpDir) == null)
+            NodeVector pos = current_node.pos + DIRECTIONS[dirPos];
+            if (pos.x >= 0 && pos.x <= getGridSize() - 1 && pos.y >= 0 && pos.y <= getGridSize() - 1 && !isWall(pos) && getNode(pos) == null)
             {
                 changeColor(current_node.pos, Color.white);
                 current_node.blackListed = true;
-                nodes.Add(new QUAVANEX_Node(tmpDir, current_node, getWeight(tmpDir)));
-                changeColor(tmpDir, Color.yellow);
+                nodes.Add(new QUAVANEX_Node(pos, current_node, getWeight(pos)));
+                changeColor(pos, Color.yellow);
                 canWeMove = true;
                 // A free cell straight toward the goal is the only neighbour added; otherwise
                 // every free neighbour is queued.

@@ -93,13 +93,13 @@ public class SUPER_AI : AI
                 if (dirPos > 7)
                     dirPos -= 8;
 
-                NodeVector tmpDir = current_node.pos + DIRECTIONS[dirPos];
-                if (tmpDir.x >= 0 && tmpDir.x <= getGridSize() - 1 && tmpDir.y >= 0 && tmpDir.y <= getGridSize() - 1 && !isWall(tmpDir) && getNode(tmpDir) == null)
+                NodeVector pos = current_node.pos + DIRECTIONS[dirPos];
+                if (pos.x >= 0 && pos.x <= getGridSize() - 1 && pos.y >= 0 && pos.y <= getGridSize() - 1 && !isWall(pos) && getNode(pos) == null)
                 {
                     current_node.blackListed = true;
                     // walked grows by 0.5 per hop, but the ordering in next_node uses weight
                     // alone.
-                    nodes.Add(new RENMERO_Node(tmpDir, current_node, getWeight(tmpDir), current_node.walked + 0.5f));
+                    nodes.Add(new RENMERO_Node(pos, current_node, getWeight(pos), current_node.walked + 0.5f));
                     canWeMove = true;
                 }
             }
